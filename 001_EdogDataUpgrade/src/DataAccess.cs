@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using System.Threading;
 using System.IO;
 using HIDLibrary;
+using GPS;
 
 namespace EdogDataUpgrade
 {
@@ -81,6 +83,7 @@ namespace EdogDataUpgrade
         void CopyHidMcuFile()
         {
             exit_flag = 0;
+            hid_dev = HidDevices.Enumerate(1046, 41750).FirstOrDefault();
             down_mcu_data(down_path, hid_dev);
             theThread = null;
         }
