@@ -21,6 +21,9 @@ namespace GPS
        private System.Windows.Forms.Label TXT_MSG;
         private System.Windows.Forms.Button btn_conn;
         private System.Windows.Forms.Button BTN_UPDATE_WAVE;
+        private System.Windows.Forms.Button btnReadFlashDisk;
+        private System.Windows.Forms.Button btn_write_autoUpdate_data;
+        private System.Windows.Forms.Button btn_delete_autoUpdate_data;
 
         /// <summary>
         /// 清理所有正在使用的资源。
@@ -50,6 +53,9 @@ namespace GPS
             this.statusStrip1 = new System.Windows.Forms.StatusStrip();
             this.TXT_STATUS = new System.Windows.Forms.ToolStripStatusLabel();
             this.btnWriteFlashDisk = new System.Windows.Forms.Button();
+            this.btnReadFlashDisk = new System.Windows.Forms.Button();
+            this.btn_write_autoUpdate_data = new System.Windows.Forms.Button();
+            this.btn_delete_autoUpdate_data = new System.Windows.Forms.Button();
             
             this.BTN_UPDATE_PORGRAM = new System.Windows.Forms.Button();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
@@ -80,7 +86,9 @@ namespace GPS
             // 
             // statusStrip1
             // 
-            this.statusStrip1.Location = new System.Drawing.Point(0, 221);
+            this.statusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.TXT_STATUS});
+            this.statusStrip1.Location = new System.Drawing.Point(0, 306);
             this.statusStrip1.Name = "statusStrip1";
             this.statusStrip1.Size = new System.Drawing.Size(346, 22);
             this.statusStrip1.TabIndex = 19;
@@ -110,6 +118,42 @@ namespace GPS
             this.btnWriteFlashDisk.UseVisualStyleBackColor = true;
             this.btnWriteFlashDisk.Click += new System.EventHandler(this.btnWriteFlashDisk_Click);
             // 
+            // btnReadFlashDisk
+            // 
+            this.btnReadFlashDisk.BackColor = System.Drawing.Color.WhiteSmoke;
+            this.btnReadFlashDisk.Font = new System.Drawing.Font("SimSun", 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.btnReadFlashDisk.Location = new System.Drawing.Point(34, 228);
+            this.btnReadFlashDisk.Name = "btnReadFlashDisk";
+            this.btnReadFlashDisk.Size = new System.Drawing.Size(116, 30);
+            this.btnReadFlashDisk.TabIndex = 27;
+            this.btnReadFlashDisk.Text = "读取U盘";
+            this.btnReadFlashDisk.UseVisualStyleBackColor = true;
+            this.btnReadFlashDisk.Click += new System.EventHandler(this.btnReadFlashDisk_Click);
+            // 
+            // btn_write_autoUpdate_data
+            // 
+            this.btn_write_autoUpdate_data.BackColor = System.Drawing.Color.WhiteSmoke;
+            this.btn_write_autoUpdate_data.Font = new System.Drawing.Font("SimSun", 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.btn_write_autoUpdate_data.Location = new System.Drawing.Point(193, 228);
+            this.btn_write_autoUpdate_data.Name = "btn_write_autoUpdate_data";
+            this.btn_write_autoUpdate_data.Size = new System.Drawing.Size(116, 30);
+            this.btn_write_autoUpdate_data.TabIndex = 28;
+            this.btn_write_autoUpdate_data.Text = "自动更新数据";
+            this.btn_write_autoUpdate_data.UseVisualStyleBackColor = true;
+            this.btn_write_autoUpdate_data.Click += new System.EventHandler(this.btn_write_autoUpdate_data_Click);
+            // 
+            // btn_delete_autoUpdate_data
+            // 
+            this.btn_delete_autoUpdate_data.BackColor = System.Drawing.Color.WhiteSmoke;
+            this.btn_delete_autoUpdate_data.Font = new System.Drawing.Font("SimSun", 10.5F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.btn_delete_autoUpdate_data.Location = new System.Drawing.Point(193, 266);
+            this.btn_delete_autoUpdate_data.Name = "btn_delete_autoUpdate_data";
+            this.btn_delete_autoUpdate_data.Size = new System.Drawing.Size(116, 30);
+            this.btn_delete_autoUpdate_data.TabIndex = 29;
+            this.btn_delete_autoUpdate_data.Text = "删除自动更新数据";
+            this.btn_delete_autoUpdate_data.UseVisualStyleBackColor = true;
+            this.btn_delete_autoUpdate_data.Click += new System.EventHandler(this.btn_delete_autoUpdate_data_Click);
+            // 
             // BTN_UPDATE_PORGRAM
             // 
             this.BTN_UPDATE_PORGRAM.BackColor = System.Drawing.Color.WhiteSmoke;
@@ -132,10 +176,13 @@ namespace GPS
             this.groupBox2.Controls.Add(this.BTN_UPDATE_PORGRAM);
             this.groupBox2.Controls.Add(this.btn_conn);
             this.groupBox2.Controls.Add(this.btn_exit);
+            this.groupBox2.Controls.Add(this.btnReadFlashDisk);
+            this.groupBox2.Controls.Add(this.btn_write_autoUpdate_data);
+            this.groupBox2.Controls.Add(this.btn_delete_autoUpdate_data);
             this.groupBox2.Dock = System.Windows.Forms.DockStyle.Fill;
             this.groupBox2.Location = new System.Drawing.Point(0, 0);
             this.groupBox2.Name = "groupBox2";
-            this.groupBox2.Size = new System.Drawing.Size(346, 221);
+            this.groupBox2.Size = new System.Drawing.Size(346, 306);
             this.groupBox2.TabIndex = 25;
             this.groupBox2.TabStop = false;
             // 
@@ -191,7 +238,7 @@ namespace GPS
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackColor = System.Drawing.SystemColors.Control;
-            this.ClientSize = new System.Drawing.Size(346, 243);
+            this.ClientSize = new System.Drawing.Size(346, 328);
             this.Controls.Add(this.groupBox2);
             this.Controls.Add(this.statusStrip1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;

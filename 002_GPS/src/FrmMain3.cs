@@ -524,7 +524,7 @@ namespace GPS
 
                     HidDevice[] devices = HidDevices.Enumerate(1047, 41751);
                     TXT_MSG.Text = "";
-                    if (devices == null)
+                    if (devices == null || devices.Length < 1)
                     {
                         MessageBox.Show("Не удалось открыть устройство");
                         PSTATUS.Style = ProgressBarStyle.Blocks;
