@@ -18,6 +18,7 @@ namespace Tests
                 System.Windows.Forms.Label value = Get<System.Windows.Forms.Label>(bar, "lab_value");
                 Assert.AreEqual((bar.Height - 31) * 50 / 100, value.Height);
                 Assert.AreEqual(bar.Height - value.Height - 25, value.Top);
+                Assert.AreEqual("50", bar.TitleText);
 
                 bar.Value = 101;
                 bar.MinNum = 10;
