@@ -24,10 +24,27 @@ namespace Tests
         [Test]
         public void Mcu_WritesTheFirmwareAndLeavesTheUnitInNormalMode()
         {
-            byte[] firmware = RandomBytes(777);
-            Assert.AreEqual(0, Start("mcu", UserFile("firmware.bin", firmware)));
-            CollectionAssert.AreEqual(firmware, File.ReadAllBytes(InUnit("160.bin")));
-            Assert.AreEqual(1, HidDevices.Enumerate(1047, 41751).Length);
+            // 20 bytes fill only part of the 48-byte header.
+            foreach (int size in new int[] { 777, 20 })
+            {
+                byte[] firmware = RandomBytes(size);
+                Assert.AreEqual(0, Start("mcu", UserFile("firmware.bin", firmware)));
+                CollectionAssert.AreEqual(firmware, File.ReadAllBytes(InUnit("160.bin")));
+                Assert.AreEqual(1, HidDevices.Enumerate(1047, 41751).Length);
+            }
+        }
+
+        [Test]
+        public void McuUpdate_FailsWithoutTheUnitInUpdateModeOrWithoutTheFile()
+        {
+            EdogDataUpgrade.DataAccess da = new EdogDataUpgrade.DataAccess();
+            da.UpdateAPdata(UserFile("firmware.bin", RandomBytes(300)));
+            Assert.IsTrue(WaitFor(() => da.flag == -1));
+
+            da.SWITCH_MCU_UPDATE();
+            da.UpdateAPdata(UserFile("missing.bin"));
+            Assert.IsTrue(WaitFor(() => da.flag == -1));
+            Assert.IsFalse(File.Exists(InUnit("160.bin")));
         }
 
         [Test]

@@ -256,6 +256,7 @@ namespace EdogDataUpgrade
             Thread.Sleep(300);
             if (!hid_dev.IsConnected)
             {
+                hid_dev.Close();
                 MessageBox.Show("打开设备失败");
                 lock (lock_obj)
                 {
@@ -415,6 +416,7 @@ namespace EdogDataUpgrade
             Thread.Sleep(300);
             if (!hid_dev.IsConnected)
             {
+                hid_dev.Close();
                 return;
             }
 
@@ -470,6 +472,10 @@ namespace EdogDataUpgrade
 
                 if (hid_dev == null)
                 {
+                    lock (lock_obj)
+                    {
+                        flag = -1;
+                    }
                     return;
                 }
 
@@ -480,6 +486,7 @@ namespace EdogDataUpgrade
                     Thread.Sleep(300);
                     if (!hid_dev.IsConnected)
                     {
+                        hid_dev.Close();
                         MessageBox.Show("打开设备失败");
                         lock (lock_obj)
                         {
@@ -531,9 +538,10 @@ namespace EdogDataUpgrade
                 Array.Clear(in_data, 0, 0x40);
                 Array.Copy(BitConverter.GetBytes(0), 0, in_data, 8, 4);  //扇区
                 Array.Copy(BitConverter.GetBytes(file_size), 0, in_data, 12, 4);  //长度
-                Array.Copy(src_data, 0, in_data, 16, 48);   //数据
+                Array.Copy(src_data, 0, in_data, 16, Math.Min(48, file_size));   //数据
                 // Same header layout as in down_data, but the command is fixed at 160 instead of
-                // being supplied by the caller.
+                // being supplied by the caller. Math.Min stops the copy at the end of a file
+                // shorter than 48 bytes.
                 if (SEND_HID_CMD(ref hid_dev, 160, HIDControler.PACKNO, in_data, 0) != 0)      //写数据命令
                 {
                     hid_dev.Close();
@@ -644,6 +652,13 @@ namespace EdogDataUpgrade
                     flag = 100;
                 }
             }
+            else
+            {
+                lock (lock_obj)
+                {
+                    flag = -1;
+                }
+            }
         }
 
         void read_data(string file_name)
@@ -677,6 +692,7 @@ namespace EdogDataUpgrade
             Thread.Sleep(300);
             if (!hid_dev.IsConnected)
             {
+                hid_dev.Close();
                 MessageBox.Show("打开设备失败");
                 lock (lock_obj)
                 {
@@ -753,6 +769,7 @@ namespace EdogDataUpgrade
                 current_index = i * 100 / max_count; ;
                 if (SEND_HID_CMD(ref hid_dev, 0, HIDControler.PACKNO) != 0)      //写数据命令
                 {
+                    dst_fs.Close();
                     hid_dev.Close();
                     lock (lock_obj)
                     {
@@ -764,6 +781,7 @@ namespace EdogDataUpgrade
                 // Checked after the request is written and before its reply is read.
                 if (exit_flag == 1)
                 {
+                    dst_fs.Close();
                     hid_dev.Close();
                     lock (lock_obj)
                     {
@@ -774,6 +792,7 @@ namespace EdogDataUpgrade
                 if (READ_HID_DATA(ref hid_dev, out str_error) == false)
                 {
                     MessageBox.Show(str_error);
+                    dst_fs.Close();
                     hid_dev.Close();
                     lock (lock_obj)
                     {
@@ -794,6 +813,7 @@ namespace EdogDataUpgrade
             {
                 if (SEND_HID_CMD(ref hid_dev, 0, HIDControler.PACKNO) != 0)      //写数据命令
                 {
+                    dst_fs.Close();
                     hid_dev.Close();
                     flag = -1;
                     return;
@@ -805,6 +825,7 @@ namespace EdogDataUpgrade
                     if (READ_HID_DATA(ref hid_dev, out str_error) == false)
                     {
                         MessageBox.Show(str_error);
+                        dst_fs.Close();
                         hid_dev.Close();
                         lock (lock_obj)
                         {
