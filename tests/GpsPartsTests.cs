@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading;
 using GPS;
 using HIDLibrary;
 using NUnit.Framework;
@@ -33,7 +34,10 @@ namespace Tests
             string path = UserFile("data.bin");
             gps_data.DATA_FILEPATH = path;
             Assert.AreEqual(path, gps_data.DATA_FILEPATH);
-            Assert.AreEqual("none", RegeditControler.get_reg_value("GpsProductTools-" + Path.GetFileName(unit), "DATA_FILEPATH", "none"));
+            string project = "GpsProductTools-" + Path.GetFileName(unit);
+            Assert.AreEqual("none", RegeditControler.get_reg_value(project, "DATA_FILEPATH", "none"));
+            RegeditControler.set_reg_value(project, "GPS_PATH", path);
+            Assert.AreEqual("none", RegeditControler.get_reg_value(project, "DATA_FILEPATH", "none"));
         }
 
         [Test]
@@ -46,6 +50,26 @@ namespace Tests
             da.UpdateMcudata(UserFile("firmware.bin", firmware));
             Assert.IsTrue(WaitFor(() => da.flag == 100));
             CollectionAssert.AreEqual(firmware, File.ReadAllBytes(InUnit("160.bin")));
+        }
+
+        [Test]
+        public void UpdateMcudata_CancelledReportsFailure()
+        {
+            DataAccess da = new DataAccess();
+            AutoResetEvent done = new AutoResetEvent(false);
+            Assert.IsTrue(da.SWITCH_MCU_UPDATE());
+            da.UpdateMcudata(RandomBytes(300), done);
+            da.exit_flag = 1;
+            Assert.IsTrue(done.WaitOne(10000));
+            Assert.AreEqual(-1, da.flag);
+        }
+
+        [Test]
+        public void UpdateAPdata_FailsForAFileItCannotRead()
+        {
+            DataAccess da = new DataAccess();
+            da.UpdateAPdata(UserFile("missing.mdb"), 933);
+            Assert.IsTrue(WaitFor(() => da.flag == -1));
         }
 
         [Test]

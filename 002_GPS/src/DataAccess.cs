@@ -83,21 +83,21 @@ namespace GPS
                 {
                     exit_flag = 0;
                     down_data(data_bytes, down_cmd_data);
+                    // Cleared only when the transfer ends, so a second call waits below.
+                    theThread = null;
                 }
                 );                               //创建线程，执行CopyFile
                 theThread.IsBackground = true;                        //设置为后台线程
                 theThread.Start();
-                // The reference is cleared at once, so theThread == null does not mean no transfer
-                // is running, and a second call can start a parallel one.
-                theThread = null;
                 return;
             }
-            // This loop only runs while a thread reference is still stored, and it pumps messages
-            // so the UI keeps responding while it waits for a worker to clear theThread.
+            // A transfer is running: this pumps messages so the UI keeps responding while it waits
+            // for the worker to clear theThread, then starts the requested transfer.
             while (theThread != null)
             {
                 Application.DoEvents();          //需要 Application DoEvents
             }
+            UpdateAPdata(data, cmd);
         }
         public void UpdateAPdata(String data_path, int cmd)
         {
@@ -109,14 +109,16 @@ namespace GPS
             {  //生成写线程，生成一个写线程
                 theThread = new Thread(CopyHidFile);                //创建线程，执行CopyFile
                 theThread.Start();
-                // Unlike the byte-array form, this thread is not a background thread and theThread
-                // stays set until CopyHidFile clears it, so a second call waits in the loop below.
+                // Unlike the byte-array form, this thread is not a background thread. theThread
+                // stays set until CopyHidFile clears it, so a second call waits in the loop below
+                // and then starts its own transfer.
                 return;
             }
             while (theThread != null)
             {
                 Application.DoEvents();          //需要 Application DoEvents
             }
+            UpdateAPdata(data_path, cmd);
         }
 
 
@@ -329,8 +331,8 @@ namespace GPS
             {
                 FileStream source_file
                     = new FileStream(file_path, FileMode.Open, FileAccess.Read);
-                // The length is cast to int, so files of 2 GB or more are not supported; any
-                // exception in reading or downloading is swallowed and leaves flag unchanged.
+                // The length is cast to int, so files of 2 GB or more are not supported; an
+                // exception in reading or downloading sets flag to -1 and releases a waiter.
                 int data_len = (int)source_file.Length;
                 byte[] data_bytes = new byte[data_len];
                 source_file.Read(data_bytes, 0, data_len);
@@ -340,7 +342,14 @@ namespace GPS
             }
             catch
             {
-
+                lock (lock_obj)
+                {
+                    flag = -1;
+                }
+                if (arevent != null)
+                {
+                    arevent.Set(); //设置为有信号
+                }
             }
         }
 
@@ -413,6 +422,7 @@ namespace GPS
                     Thread.Sleep(300);
                     if (!hid.IsConnected)
                     {
+                        hid.Close();
                         MessageBox.Show("Не удалось\u00A0\u00A0открыть\u00A0\u00A0оборудования");
                         lock (lock_obj)
                         {
@@ -523,6 +533,7 @@ namespace GPS
                 }
                 return;
             }
+            hid.Close();
             lock (lock_obj)
             {
                 flag = 100;
@@ -580,6 +591,7 @@ namespace GPS
             Thread.Sleep(300);
             if (!hid.IsConnected)
             {
+                hid.Close();
                 MessageBox.Show("Не удалось\u00A0\u00A0открыть\u00A0\u00A0оборудования");
                 lock (lock_obj)
                 {
@@ -731,6 +743,7 @@ namespace GPS
             Thread.Sleep(300);
             if (!hid.IsConnected)
             {
+                hid.Close();
                 return false;
             }
             HIDControler.PACKNO = 0;
@@ -780,6 +793,17 @@ namespace GPS
                 source_file.Close();
                 down_mcu_data_bydata();
             }
+            else
+            {
+                lock (lock_obj)
+                {
+                    flag = -1;
+                }
+                if (arevent != null)
+                {
+                    arevent.Set(); //设置为有信号
+                }
+            }
         }
 
 
@@ -826,6 +850,7 @@ namespace GPS
 
                 if (!hid.IsConnected)
                 {
+                    hid.Close();
                     MessageBox.Show("Не удалось открыть устройство");
                     lock (lock_obj)
                     {
@@ -879,9 +904,8 @@ namespace GPS
                                 Array.Clear(data_Cache, 0, 64);
                                 HIDControler.INT_TO_BYTE(0, ref data_Cache, 8);
                                 HIDControler.INT_TO_BYTE(data_len, ref data_Cache, 12);
-                                // This copy always takes 48 bytes, so data shorter than 48 bytes
-                                // throws here; this path has no length check like down_data.
-                                Array.Copy(source_bytes, 0, data_Cache, 16, 48);
+                                // Math.Min stops the copy at the end of data shorter than 48 bytes.
+                                Array.Copy(source_bytes, 0, data_Cache, 16, Math.Min(48, data_len));
                                 if (SEND_HID_CMD(ref hid, 0xa0,
                                     HIDControler.PACKNO, data_Cache, 0) != 0)
                                 {
@@ -950,11 +974,11 @@ namespace GPS
                                                 break;
                                             }
                                         }
-                                        // tail_ok only covers the tail packet. If the main loop
-                                        // broke out early, flag is already -1, but the code below
-                                        // still runs.
-                                        bool tail_ok = true;
-                                        if (num2 > 0)
+                                        // tail_ok is false when the main loop broke out early
+                                        // (flag is already -1 and the device closed) or the tail
+                                        // packet fails.
+                                        bool tail_ok = index == num1;
+                                        if (tail_ok && num2 > 0)
                                         {
                                             Array.Clear(data_Cache, 0, 64);
                                             Array.Copy(source_bytes, 48 + index * 56, data_Cache, 8, num2);
@@ -1061,6 +1085,7 @@ namespace GPS
             Thread.Sleep(300);
             if (!hid.IsConnected)
             {
+                hid.Close();
                 MessageBox.Show("Не удалось открыть устройство");
                 lock (lock_obj)
                 {
@@ -1140,6 +1165,7 @@ namespace GPS
                 // reply read below.
                 if (SEND_HID_CMD(ref hid, 0, HIDControler.PACKNO) != 0)
                 {
+                    file_stream.Close();
                     hid.Close();
                     lock (lock_obj)
                     {
@@ -1149,6 +1175,7 @@ namespace GPS
                 }
                 if (exit_flag == 1)
                 {
+                    file_stream.Close();
                     hid.Close();
                     lock (lock_obj)
                     {
@@ -1160,6 +1187,7 @@ namespace GPS
                 if (return_str != "")
                 {
                     MessageBox.Show(return_str);
+                    file_stream.Close();
                     hid.Close();
                     lock (lock_obj)
                     {
@@ -1181,6 +1209,7 @@ namespace GPS
             {
                 if (SEND_HID_CMD(ref hid, 0, HIDControler.PACKNO) != 0)
                 {
+                    file_stream.Close();
                     hid.Close();
                     flag = -1;
                     return;
@@ -1189,6 +1218,7 @@ namespace GPS
                 if (return_str != "")
                 {
                     MessageBox.Show(return_str);
+                    file_stream.Close();
                     hid.Close();
                     lock (lock_obj)
                     {

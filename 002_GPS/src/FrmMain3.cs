@@ -106,6 +106,7 @@ namespace GPS
             Thread.Sleep(300);
             if (!device.IsConnected)
             {
+                device.Close();
                 return 1;
             }
             else
@@ -142,6 +143,7 @@ namespace GPS
             Thread.Sleep(300);
             if (!device.IsConnected)
             {
+                device.Close();
                 return 1;
             }
             else
@@ -183,6 +185,7 @@ namespace GPS
             if (!device.IsConnected)
             {
                 MessageBox.Show("Не удалось\u00A0\u00A0открыть\u00A0\u00A0оборудования");
+                device.Close();
                 TXT_MSG.Text = "Не удалось\u00A0\u00A0открыть\u00A0\u00A0оборудования";
                 TXT_MSG.Text = "";
                 PSTATUS.Style = ProgressBarStyle.Blocks;
@@ -390,6 +393,7 @@ namespace GPS
             if (!device.IsConnected)
             {
                 MessageBox.Show("Не удалось открыть устройство");
+                device.Close();
                 return;
             }
             string rtMsg = "";
@@ -405,6 +409,7 @@ namespace GPS
             rtMsg = da.READ_HID_DATA(ref device);
             if (rtMsg != "")
             {
+                MessageBox.Show(rtMsg);
                 device.Close();
                 return;
             }
@@ -422,6 +427,7 @@ namespace GPS
                 device.Close();
                 return;
             }
+            device.Close();
             MessageBox.Show("删除自动更新数据成功！");
         }
 
@@ -539,6 +545,7 @@ namespace GPS
                     if (!device.IsConnected)
                     {
                         MessageBox.Show("Не удалось открыть устройство");
+                        device.Close();
                         PSTATUS.Style = ProgressBarStyle.Blocks;
                         PSTATUS.Maximum = 10;
                         PSTATUS.Value = 0;

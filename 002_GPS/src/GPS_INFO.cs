@@ -46,7 +46,7 @@ namespace GPS
                 lab_num.Top = this.Height - lab_num.Height;
                 // A zero or negative maximum is ignored, so the divisor above never becomes zero.
                 if (value <= 0) return;
-                if (_MaxNum < this._MinNum) return;
+                if (value < this._MinNum) return;
                 _MaxNum = value;
                 // Bar height scales the area below the title by Value/MaxNum, multiplying first so
                 // integer division keeps precision: (436 - 31) * 50 / 100 = 202.
@@ -65,7 +65,7 @@ namespace GPS
                 lab_title.Height = 31;
                 lab_num.Height = 25;
                 lab_num.Top = this.Height - lab_num.Height;
-                if (this._MaxNum < this._MinNum) return;
+                if (this._MaxNum < value) return;
                 _MinNum = value;
                 lab_value.Height = (this.Height - lab_title.Height) * _Value / this._MaxNum;
                 lab_value.Top = this.Height - lab_value.Height - lab_num.Height;

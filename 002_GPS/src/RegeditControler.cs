@@ -31,6 +31,7 @@ namespace GPS
                     registry_Key = Registry.CurrentUser.CreateSubKey("Software\\" + project);
                 }
                 registry_Key.SetValue(FieldName, KeyValue);
+                registry_Key.Close();
             }
             catch (Exception e)
             {
@@ -54,9 +55,10 @@ namespace GPS
                 }
                 else
                 {
-                    // Default value applies only when the project key is missing; an existing key
-                    // without this field returns null.
-                    return registry_key.GetValue(FieldName, null);
+                    // The default value also applies when the key exists without this field.
+                    Object value = registry_key.GetValue(FieldName, defaultValue);
+                    registry_key.Close();
+                    return value;
                 }
             }
             catch (Exception e)
