@@ -100,10 +100,10 @@ namespace EdogDataUpgrade
             read_data(down_path);
             theThread = null;
         }
-        HIDLibrary.HidDevice hid_dev;
+        HidDevice hid_dev;
 
         //实始化所有底层通信函数
-        public int SEND_HID_CMD(ref HIDLibrary.HidDevice hid_handle, int CMD, int PNO)
+        public int SEND_HID_CMD(ref HidDevice hid_handle, int CMD, int PNO)
         {
             // Byte 0 stays zero as the report ID. Bytes 1..4 carry CMD and bytes 5..8 PNO, in
             // BitConverter's machine byte order.
@@ -133,7 +133,7 @@ namespace EdogDataUpgrade
         /// src_data must hold 64 bytes from src_index. Its first 8 bytes are overwritten by CMD and
         /// PNO, so callers put their payload at offset 8 of the 64-byte block.
         /// </summary>
-        public int SEND_HID_CMD(ref HIDLibrary.HidDevice hid_dev, int CMD, int PNO, byte[] src_data, int src_index)
+        public int SEND_HID_CMD(ref HidDevice hid_dev, int CMD, int PNO, byte[] src_data, int src_index)
         {
             byte[] in_buf = new byte[0x41];
             Array.Clear(in_buf, 0, 0x41);
@@ -170,7 +170,7 @@ namespace EdogDataUpgrade
             // Up to 1000 reads, each waiting at most 400 ms for a report.
             for (i = 0; i < 1000; i++)
             {
-                HIDLibrary.HidDeviceData IN_buffer = hid_dev.Read(400);
+                HidDeviceData IN_buffer = hid_dev.Read(400);
                 if (IN_buffer.Status == HidDeviceData.ReadStatus.Success)
                 {
                     check_sum = BitConverter.ToInt32(IN_buffer.Data, 1);
@@ -445,14 +445,13 @@ namespace EdogDataUpgrade
             }
         }
 
-        private void down_mcu_data(string mcu_path, HIDLibrary.HidDevice hid_dev)
+        private void down_mcu_data(string mcu_path, HidDevice hid_dev)
         {
             int i;
             int file_size = 0;
             int num = 0;
             int len = 0;
             byte[] in_data = new byte[64];
-            long user_time = 0;
 
             flag = 0;
             current_index = 0;
@@ -495,8 +494,6 @@ namespace EdogDataUpgrade
                         return;
                     }
                 }
-
-                user_time = DateTime.Now.Ticks;
 
                 HIDControler.PACKNO = 0;
                 if (SEND_HID_CMD(ref hid_dev, 164, 0) != 0)  //写结束命令
@@ -643,9 +640,6 @@ namespace EdogDataUpgrade
                 }
 
                 hid_dev.Close();
-                // One tick is 100 ns, so dividing by 10000 gives milliseconds. For example,
-                // 25,000,000 ticks become 2500 ms.
-                user_time = (DateTime.Now.Ticks - user_time) / 10000;
                 //用户提示烧录成功
                 lock (lock_obj)
                 {
@@ -766,7 +760,7 @@ namespace EdogDataUpgrade
             max_count = num;
             for (i = 0; i < num; i++)
             {
-                current_index = i * 100 / max_count; ;
+                current_index = i * 100 / max_count;
                 if (SEND_HID_CMD(ref hid_dev, 0, HIDControler.PACKNO) != 0)      //写数据命令
                 {
                     dst_fs.Close();
