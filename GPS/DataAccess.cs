@@ -62,9 +62,9 @@ namespace GPS
                 // The value is an Int64 packed as command in the high half and size in the low
                 // half; a boxed int here would make this unboxing cast throw.
                 Int64 obj_param = (Int64)obj;
-                int param1 = (int)((obj_param >> 32) & (Int64)0xffffffff);
-                int param2 = (int)(obj_param & (Int64)0xffffffff);
-                read_data(down_path,param1, param2);
+                int read_command = (int)((obj_param >> 32) & 0xffffffff);
+                int read_size = (int)(obj_param & 0xffffffff);
+                read_data(down_path, read_command, read_size);
             }
             theThread = null;
         }
@@ -184,10 +184,10 @@ namespace GPS
             // The high 32 bits carry the read command and the low 32 bits the size, so one Int64
             // can pass both through ParameterizedThreadStart. For example, flash_size 8192 gives
             // 0x3C200002000, which ReadHandleData splits into 0x3C2 and 8192.
-            flash_param += (Int64)0x3C200000000;
-            Thread dafault_thread = new Thread(new ParameterizedThreadStart(ReadHandleData));
-            dafault_thread.IsBackground = true;			//设置为后台线程  
-            dafault_thread.Start(flash_param);
+            flash_param += 0x3C200000000;
+            Thread read_thread = new Thread(new ParameterizedThreadStart(ReadHandleData));
+            read_thread.IsBackground = true;			//设置为后台线程  
+            read_thread.Start(flash_param);
         }
 
         //發送HID命令
@@ -257,12 +257,11 @@ namespace GPS
         /// </summary>
         public string READ_HID_DATA(ref HidDevice hid_dev)
         {
-            string str_return = "";
             int count = 0;
             byte[] HIDInReport;
             HidDeviceData rd;
             HIDControler.INPUT_DATA.Clear();
-            int p_data=0;
+            int check_sum=0;
             int pno = 0;
             int code = 0;
 
@@ -274,12 +273,12 @@ namespace GPS
                     HIDInReport = rd.Data;
                     // The report starts with a report ID byte, so the checksum sits at byte 1, the
                     // status code at byte 3, and the packet number at bytes 5 to 8, little-endian.
-                    p_data = System.BitConverter.ToInt16(HIDInReport, 1);
-                    code = System.BitConverter.ToInt16(HIDInReport, 3);
-                    pno = Convert.ToInt32(HIDInReport[5]) |
-                        ((int)Convert.ToInt32(HIDInReport[6]) << 8) |
-                    ((int)Convert.ToInt32(HIDInReport[7]) << 16) |
-                    ((int)Convert.ToInt32(HIDInReport[8]) << 24);
+                    check_sum = BitConverter.ToInt16(HIDInReport, 1);
+                    code = BitConverter.ToInt16(HIDInReport, 3);
+                    pno = HIDInReport[5] |
+                        (HIDInReport[6] << 8) |
+                    (HIDInReport[7] << 16) |
+                    (HIDInReport[8] << 24);
                     // A non-zero status code ends the read at once, and the returned text starts
                     // with "error", which down_data uses to tell device errors apart from
                     // timeouts.
@@ -291,7 +290,7 @@ namespace GPS
 					// A reply is accepted only when its echoed checksum matches the last packet
 					// sent and its packet number equals PACKNO; other reports are skipped and
 					// reading continues.
-					if((p_data!=0)&&(HIDControler.CHECK_SUM_DATA==p_data)&&(pno==HIDControler.PACKNO))
+					if((check_sum!=0)&&(HIDControler.CHECK_SUM_DATA==check_sum)&&(pno==HIDControler.PACKNO))
 					{
                     	HIDControler.INPUT_DATA.Clear();
 						
@@ -321,7 +320,7 @@ namespace GPS
             // PACKNO is advanced for the reply as well as for the send, so each exchange moves it
             // by two while both sides stay in step.
             HIDControler.PACKNO++;
-            return str_return;
+            return "";
         }
 
         // 数据下載
@@ -363,10 +362,7 @@ namespace GPS
             {
                 flag = 0;
             }
-            return_str = "";
-            data_Cache = new byte[64];
             int data_len = data.Length;
-            byte[] data_bytes = data;
 
             // Data under 100 bytes is rejected before the device is opened.
             if (data_len < 100)
@@ -386,21 +382,21 @@ namespace GPS
             }
             HidDevice hid = null;
             int index = 0, count = 0;
-            bool sucess = true;
-            int downloadResult = 0;
+            bool restart = true;
+            int packet_command = 0;
 
             do
             {
                 // Progress is the percentage of bytes sent, for example index 4096 of 8192 gives
                 // 50.
-                current_index = (int)(index * 100 / data_len);
+                current_index = index * 100 / data_len;
                 Array.Clear(data_Cache, 0, 64);
-                // sucess is true on the first pass and after any failed reply; each such pass
+                // restart is true on the first pass and after any failed reply; each such pass
                 // reopens the device, resets PACKNO, and sends a header packet with offset and
                 // remaining length.
-                if (sucess)
+                if (restart)
                 {
-                    sucess = false;
+                    restart = false;
                     HIDControler.PACKNO = 0;
                     HIDControler.MCU_MODE = 0;
                     HidDevice[] hidDeviceList = HidDevices.Enumerate(0x417, 0xa317);
@@ -467,19 +463,19 @@ namespace GPS
                     // The header packet holds the offset at byte 8, the remaining length at byte
                     // 12, and up to 48 data bytes from byte 16; Math.Min stops the copy at the end
                     // of the data.
-                    Array.Copy(data_bytes, index, data_Cache, 16, Math.Min(48, data_len - index));
-                    downloadResult = data_command;
+                    Array.Copy(data, index, data_Cache, 16, Math.Min(48, data_len - index));
+                    packet_command = data_command;
                     index += 48;
                 }
                 else
                 {
                     // Following packets hold up to 56 data bytes from byte 8 and use command 0;
                     // the last one may be short.
-                    Array.Copy(data_bytes, index, data_Cache, 8, Math.Min(56, data_len - index));
-                    downloadResult = 0;
+                    Array.Copy(data, index, data_Cache, 8, Math.Min(56, data_len - index));
+                    packet_command = 0;
                     index += 56;
                 }
-                if (SEND_HID_CMD(ref hid, downloadResult, HIDControler.PACKNO, data_Cache, 0) != 0)
+                if (SEND_HID_CMD(ref hid, packet_command, HIDControler.PACKNO, data_Cache, 0) != 0)
                 {
                     hid.Close();
                     lock (lock_obj)
@@ -511,7 +507,7 @@ namespace GPS
                         return;
                     }
                     count++;
-                    sucess = true;
+                    restart = true;
                     // After a failed reply, index is rounded down to a 4096-byte boundary and the
                     // next pass re-handshakes and resends from there. For example, index 5000
                     // becomes 4096, and index 3000 becomes 0.
@@ -547,7 +543,7 @@ namespace GPS
      
         private void down_data_old(string file_path, int data_command)
         {
-            int index = 0, num1 = 0, num2 = 0;
+            int index = 0, num = 0, len = 0;
  
             lock (lock_obj)
             {
@@ -644,17 +640,17 @@ namespace GPS
                 return;
             }
             // Same layout as the update path: 48 bytes in the header, then 56 per packet, with
-            // num2 holding the tail.
-            num1 = (data_len - 48) / 56;
-            num2 = (data_len - 48) % 56;
+            // len holding the tail.
+            num = (data_len - 48) / 56;
+            len = (data_len - 48) % 56;
 
             // flag is set here without taking lock_obj, unlike the other writes.
             flag = 1;
-            max_count = num1;
+            max_count = num;
             current_index = 0;
-            for (index = 0; index < num1; index++)
+            for (index = 0; index < num; index++)
             {
-                current_index = (int)(index * 100 / max_count);
+                current_index = index * 100 / max_count;
                 Array.Clear(data_Cache, 0, 64);
                 Array.Copy(data_bytes, 48 + (index * 56), data_Cache, 8, 56);
                 // exit_flag is only checked between packets, so a cancel takes effect after the
@@ -691,10 +687,10 @@ namespace GPS
                 }
             }
 
-            if (num2 > 0)
+            if (len > 0)
             {
                 Array.Clear(data_Cache, 0, 64);
-                Array.Copy(data_bytes, 48 + (index * 56), data_Cache, 8, num2);
+                Array.Copy(data_bytes, 48 + (index * 56), data_Cache, 8, len);
                 if (SEND_HID_CMD(ref hid, 0, HIDControler.PACKNO,
                     data_Cache, 0) != 0)
                 {
@@ -816,11 +812,10 @@ namespace GPS
             int data_len = data_bytes.Length;
             byte[] source_bytes = data_bytes;
 
-            int num1 = 0, num2 = 0,index=0;
+            int num = 0, len = 0,index=0;
             string return_str = "";
             byte[] data_Cache = new byte[64];      //命令缓存
 
-            long start_ticks = 0;
             HIDControler.MCU_MODE = 1;
             
             flag = 0;
@@ -859,7 +854,6 @@ namespace GPS
                 }
                 else
                 {
-                    start_ticks = System.DateTime.Now.Ticks;
                     HIDControler.PACKNO = 0;
                     if (SEND_HID_CMD(ref hid, 0xa4, 0) != 0)
                     {
@@ -933,13 +927,13 @@ namespace GPS
                                         // later packet 56. For example, 10000 bytes gives 177 full
                                         // packets and a 40-byte tail, since 48 + 177*56 + 40 =
                                         // 10000.
-                                        num1 = (data_len - 48) / 56;
-                                        num2 = (data_len - 48) % 56;
+                                        num = (data_len - 48) / 56;
+                                        len = (data_len - 48) % 56;
 
-                                        max_count = num1;
-                                        for (index = 0; index < num1; index++)
+                                        max_count = num;
+                                        for (index = 0; index < num; index++)
                                         {
-                                            current_index = (int)(index * 100 / max_count);
+                                            current_index = index * 100 / max_count;
                                             if (exit_flag == 1)
                                             {
                                                 hid.Close();
@@ -977,11 +971,11 @@ namespace GPS
                                         // tail_ok is false when the main loop broke out early
                                         // (flag is already -1 and the device closed) or the tail
                                         // packet fails.
-                                        bool tail_ok = index == num1;
-                                        if (tail_ok && num2 > 0)
+                                        bool tail_ok = index == num;
+                                        if (tail_ok && len > 0)
                                         {
                                             Array.Clear(data_Cache, 0, 64);
-                                            Array.Copy(source_bytes, 48 + index * 56, data_Cache, 8, num2);
+                                            Array.Copy(source_bytes, 48 + index * 56, data_Cache, 8, len);
 
                                             if (SEND_HID_CMD(ref hid, 0, HIDControler.PACKNO, data_Cache, 0) != 0)
                                             {
@@ -1023,12 +1017,6 @@ namespace GPS
                                             else
                                             {
                                                 hid.Close();
-                                                // Elapsed ticks are divided by 10000 to give
-                                                // milliseconds; the result is not used further in
-                                                // the code shown.
-                                                start_ticks = System.DateTime.Now.Ticks - start_ticks;
-                                                start_ticks = start_ticks / 10000;
-
                                                 lock (lock_obj)
                                                 {
                                                     flag = 100;
@@ -1062,7 +1050,7 @@ namespace GPS
             byte[] data = new byte[65];
             string return_str = "";
             int i = 0;
-            int index = 0, num1 = 0, num2 = 0;
+            int index = 0, num = 0, len = 0;
 
             HIDControler.PACKNO = 0;
             HIDControler.MCU_MODE = 0;
@@ -1154,13 +1142,13 @@ namespace GPS
             // The first 56 bytes come with the reply to the read command, and the rest are fetched
             // one empty command-0 packet at a time. For example, readSize 8192 gives 145 full
             // packets and a 16-byte tail.
-            num1 = (readSize - 56) / 56;
-            num2 = (readSize - 56) % 56;
+            num = (readSize - 56) / 56;
+            len = (readSize - 56) % 56;
 
-            max_count = num1;
-            for (i = 0; i < num1; i++)
+            max_count = num;
+            for (i = 0; i < num; i++)
             {
-                current_index = (int)(i*100/max_count);
+                current_index = i*100/max_count;
                 // The empty command-0 packet asks for the next block, and the data arrives in the
                 // reply read below.
                 if (SEND_HID_CMD(ref hid, 0, HIDControler.PACKNO) != 0)
@@ -1205,7 +1193,7 @@ namespace GPS
                 file_stream.Write(data, 0, 56);
             }
 
-            if (num2 > 0)
+            if (len > 0)
             {
                 if (SEND_HID_CMD(ref hid, 0, HIDControler.PACKNO) != 0)
                 {
@@ -1234,9 +1222,9 @@ namespace GPS
                     data[i - 8] = HIDControler.INPUT_DATA[i];
                 }
 
-                // Only num2 bytes are written for the last packet, so the file is exactly readSize
+                // Only len bytes are written for the last packet, so the file is exactly readSize
                 // bytes long.
-                file_stream.Write(data, 0, num2);
+                file_stream.Write(data, 0, len);
             }
 
             file_stream.Close();

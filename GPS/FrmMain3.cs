@@ -60,7 +60,6 @@ namespace GPS
                     {
                         btn_conn.Enabled = true;
                         enable_btn();
-                        this.btn_conn.Enabled = true;
                         TXT_STATUS.Text = "设备已连接";
                     }
                     else
@@ -178,7 +177,7 @@ namespace GPS
                 PSTATUS.Value = 0;
                 return;
             }
-            HIDLibrary.HidDevice device = devices[0];
+            HidDevice device = devices[0];
 
             device.Open();
             Thread.Sleep(300);
@@ -258,7 +257,7 @@ namespace GPS
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
         private void btn_exit_Click(object sender, EventArgs e)
@@ -387,7 +386,7 @@ namespace GPS
                 return;
 
             }
-            HIDLibrary.HidDevice device = devices[0];
+            HidDevice device = devices[0];
             device.Open();
             Thread.Sleep(300);
             if (!device.IsConnected)
@@ -462,7 +461,6 @@ namespace GPS
                     {
                         btn_conn.Enabled = true;
                         enable_btn();
-                        this.btn_conn.Enabled = true;
                     }
                     else
                     {
@@ -490,7 +488,6 @@ namespace GPS
                 {
                     btn_conn.Enabled = true;
                     enable_btn();
-                    this.btn_conn.Enabled = true;
                 }
                 else
                 {
@@ -538,7 +535,7 @@ namespace GPS
                         PSTATUS.Value = 0;
                         return;
                     }
-                    HIDLibrary.HidDevice device = devices[0];
+                    HidDevice device = devices[0];
 
                     device.Open();
                     Thread.Sleep(300);

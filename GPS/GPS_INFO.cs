@@ -12,7 +12,7 @@ namespace GPS
             InitializeComponent();
         }
 
-        public System.Drawing.Color BottomColor
+        public Color BottomColor
         {
             get { return lab_num.BackColor; }
             set { lab_num.BackColor = value; }
@@ -41,7 +41,6 @@ namespace GPS
             {
                 // Heights are reset on every set, even when the new value is then rejected.
                 lab_title.Height = 31;
-                lab_title.Height = 31;
                 lab_num.Height = 25;
                 lab_num.Top = this.Height - lab_num.Height;
                 // A zero or negative maximum is ignored, so the divisor above never becomes zero.
@@ -61,7 +60,6 @@ namespace GPS
             get { return _MinNum; }
             set
             {
-                lab_title.Height = 31;
                 lab_title.Height = 31;
                 lab_num.Height = 25;
                 lab_num.Top = this.Height - lab_num.Height;
