@@ -659,7 +659,6 @@ namespace EdogDataUpgrade
         {
             int i;
             int hid_index = 8;
-            byte[] in_buf = new byte[0x41];
             byte[] out_buf = new byte[0x41];
             int num = 0;
             int len = 0;

@@ -430,7 +430,6 @@ namespace GPS
             MessageBox.Show("删除自动更新数据成功！");
         }
 
-        int wait_count = 0;
         /// <summary>
         /// The handler disables itself on entry and re-arms only while flag lies between 0 and 99,
         /// so polling every 400 ms stops at 100 (done) or below 0 (aborted). current_index must
